@@ -183,6 +183,10 @@ namespace Logging
 				}
 							
 				string curFile = @"c:\pg_IEAdIn_install.log";
+				// logWriter holds the log open, so it is closed first and reopened in append mode
+				// after.
+				if (logWriter != null)
+					logWriter.Close();
 				// This writer does not append, so it overwrites the whole log. Any failure here is
 				// swallowed.
 				StreamWriter sw = new StreamWriter (curFile);
@@ -190,6 +194,8 @@ namespace Logging
 				{
 					sw.WriteLine (caught.ToString ());
 				}
+				logWriter = new System.IO.StreamWriter (curFile, true);
+				logWriter.AutoFlush = true;
 			}
 			catch{}
 		}	

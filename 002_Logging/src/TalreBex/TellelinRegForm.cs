@@ -240,6 +240,12 @@ namespace TalreBex
                 sBaseURL = Convert.ToString(myKey.GetValue("BaseURL"));
                 Logging.Log.Write("Read BaseURL = " + sBaseURL);
 
+                Logging.Log.Write("Read AddInPage");
+                sAddInPage = Convert.ToString(myKey.GetValue("AddInPage"));
+
+                Logging.Log.Write("Read AddToLPPage");
+                sAddToLPPage = Convert.ToString(myKey.GetValue("AddToLPPage"));
+
                 Logging.Log.Write("GUID = " + sGUID);
                 Logging.Log.Write("BaseURL = " + sBaseURL);
                 Logging.Log.Write("AddInPage = " + sAddInPage);
