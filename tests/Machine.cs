@@ -46,7 +46,7 @@ namespace InstallTools.Tests
 
         void Save(RegistryKey root, string tree)
         {
-            object saved = null;
+            Dictionary<string, object> saved = null;
             using (RegistryKey key = root.OpenSubKey(tree))
                 if (key != null)
                     saved = Read(key);
@@ -56,7 +56,7 @@ namespace InstallTools.Tests
                 root.DeleteSubKeyTree(tree, false);
                 if (saved != null)
                     using (RegistryKey key = root.CreateSubKey(tree))
-                        Write(key, (Dictionary<string, object>)saved);
+                        Write(key, saved);
             });
         }
 
