@@ -15,6 +15,12 @@ namespace Logging
 		/// Stream used to do the logging.
 		/// </remarks>
 		private static StreamWriter logWriter;
+
+		/// <remarks>
+		/// Variable name: logLock (object)
+		/// Lock taken around every use of logWriter, which a reopen replaces.
+		/// </remarks>
+		private static object logLock = new object();
 		
 		/// <remarks>
 		/// Variable name: logLevel (int)
@@ -108,10 +114,9 @@ namespace Logging
 				// don't get a null reference exception
 				if(logWriter == null)
 					return;
-				// The lock is taken on the captured writer because logWriter is replaced during a
-				// reopen. Exit must be called on the same object that Enter locked.
-				System.IO.StreamWriter lockedWriter = logWriter;
-				System.Threading.Monitor.Enter(lockedWriter);
+				// The lock is taken on logLock, not on logWriter, because logWriter is replaced
+				// during a reopen and every thread must wait on the same object.
+				System.Threading.Monitor.Enter(logLock);
 				try
 				{
 					logWriter.Write(sTxt);
@@ -141,7 +146,7 @@ namespace Logging
 				}
 				finally
 				{
-					System.Threading.Monitor.Exit(lockedWriter);
+					System.Threading.Monitor.Exit(logLock);
 				}
 			}
 			catch{}
@@ -183,19 +188,22 @@ namespace Logging
 				}
 							
 				string curFile = @"c:\pg_IEAdIn_install.log";
-				// logWriter holds the log open, so it is closed first and reopened in append mode
-				// after.
-				if (logWriter != null)
-					logWriter.Close();
-				// This writer does not append, so it overwrites the whole log. Any failure here is
-				// swallowed.
-				StreamWriter sw = new StreamWriter (curFile);
-				using (sw)
+				lock (logLock)
 				{
-					sw.WriteLine (caught.ToString ());
+					// logWriter holds the log open, so it is closed first and reopened in append mode
+					// after.
+					if (logWriter != null)
+						logWriter.Close();
+					// This writer does not append, so it overwrites the whole log. Any failure here is
+					// swallowed.
+					StreamWriter sw = new StreamWriter (curFile);
+					using (sw)
+					{
+						sw.WriteLine (caught.ToString ());
+					}
+					logWriter = new System.IO.StreamWriter (curFile, true);
+					logWriter.AutoFlush = true;
 				}
-				logWriter = new System.IO.StreamWriter (curFile, true);
-				logWriter.AutoFlush = true;
 			}
 			catch{}
 		}	
