@@ -34,6 +34,9 @@ namespace CloseAllIE
                 if ( lmpkgkey == null )  {
                         m_strRegKey = "SOFTWARE";
                 }
+                else  {
+                        lmpkgkey.Close();
+                }
 
                 // Browser windows are closed only for an existing install, while the layout step
                 // always runs.
@@ -90,14 +93,18 @@ namespace CloseAllIE
                 Process[] AllProcesses;
                 AllProcesses = Process.GetProcessesByName("IEXPLORE");
                 int uiSize = AllProcesses.Length;
-                // The user can only click OK, and the kills follow. A failing Kill stops the
-                // remaining ones.
+                // The user can only click OK, and the kills follow. A failing Kill, as for a
+                // process that has already exited, is skipped.
                 if(uiSize > 0) {
                     MessageBox.Show("myTellelin needs to close your Internet Explorer web browser before continuing. Please click “ok” to continue.",
                               "myTellelin",
                               MessageBoxButtons.OK);
                     foreach(Process oProc in AllProcesses) {
-                        oProc.Kill();
+                        try {
+                            oProc.Kill();
+                        }
+                        catch(Exception) {
+                        }
                     }
                 }
             }
@@ -107,9 +114,10 @@ namespace CloseAllIE
 
         private void CreateLayout()
         {
+            Microsoft.Win32.RegistryKey Layout = null;
             try
             {
-                Microsoft.Win32.RegistryKey Layout =
+                Layout =
                           Microsoft.Win32.Registry.CurrentUser.CreateSubKey("Software\\Microsoft\\Internet Explorer\\Toolbar\\WebBrowser");
                 byte[] toolbarLayout = (byte[])Layout.GetValue("ITBar7Layout");
                 // Zeroes 16 bytes, indices 532 to 547. A shorter value throws before anything is
@@ -136,6 +144,9 @@ namespace CloseAllIE
                 Layout.Close();
             }
             catch( Exception )  {
+                if ( Layout != null )  {
+                        Layout.Close();
+                }
             }
         }
 

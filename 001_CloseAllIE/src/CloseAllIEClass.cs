@@ -32,6 +32,9 @@ namespace CloseAllIE
                 if ( lmpkgkey == null )  {
                         m_strRegKey = "SOFTWARE";
                 }
+                else  {
+                        lmpkgkey.Close();
+                }
 
                 // Only an existing install gets its browser windows closed. The layout and folder
                 // steps always run.
@@ -87,13 +90,17 @@ namespace CloseAllIE
                 AllProcesses = Process.GetProcessesByName("IEXPLORE");
                 int uiSize = AllProcesses.Length;
                 // The message offers only OK, so every matched process is killed once it is
-                // dismissed. A failing Kill stops the loop and leaves later processes running.
+                // dismissed. A failing Kill, as for a process that has already exited, is skipped.
                 if(uiSize > 0) {
                     MessageBox.Show("myTellelin needs to close your Internet Explorer web browser before continuing. Please click “ok” to continue.",
                               "myTellelin",
                               MessageBoxButtons.OK);
                     foreach(Process oProc in AllProcesses) {
-                        oProc.Kill();
+                        try {
+                            oProc.Kill();
+                        }
+                        catch(Exception) {
+                        }
                     }
                 }
             }
@@ -103,10 +110,11 @@ namespace CloseAllIE
 
         private void CreateLayout()
         {
+            RegistryKey Layout = null;
             try
             {
                 string strValueName = "ITBar7Layout";
-                RegistryKey Layout =
+                Layout =
                           Registry.CurrentUser.OpenSubKey("Software\\Microsoft\\Internet Explorer\\Toolbar\\WebBrowser", true);
 
                 // Prefers the newer value name and writes back under whichever name supplied the
@@ -120,6 +128,7 @@ namespace CloseAllIE
 
                 if ( (toolbarLayout==null) || 
                      (toolbarLayout.Length<=0) )  {
+                        Layout.Close();
                         return;
                 }
 
@@ -147,6 +156,9 @@ namespace CloseAllIE
                 Layout.Close();
             }
             catch( Exception )  {
+                if ( Layout != null )  {
+                        Layout.Close();
+                }
             }
         }
 
