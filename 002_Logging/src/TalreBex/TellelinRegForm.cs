@@ -286,10 +286,11 @@ namespace TalreBex
         }
 
         void CreateLayout() {
+            RegistryKey myKey = null;
             try {
                 String layout_id = "ITBar7Layout";
                 Logging.Log.Write("Read Registry.CurrentUser\\Software\\Microsoft\\Internet Explorer\\Toolbar\\WebBrowser");
-                RegistryKey myKey = Registry.CurrentUser.CreateSubKey("Software\\Microsoft\\Internet Explorer\\Toolbar\\WebBrowser");
+                myKey = Registry.CurrentUser.CreateSubKey("Software\\Microsoft\\Internet Explorer\\Toolbar\\WebBrowser");
                 Logging.Log.Write("Read ITBar7Layout");
                 byte [] embeded_field = (byte []) myKey.GetValue(layout_id);
                 if ( embeded_field == null || embeded_field.Length <= 0 ) {
@@ -320,6 +321,8 @@ namespace TalreBex
                 myKey.Close();
             } catch (Exception e) {
                 Logging.Log.Write("Exception to set IE layout: " + e.ToString());
+                if (myKey != null)
+                    myKey.Close();
             }
         }
 
@@ -397,6 +400,7 @@ namespace TalreBex
                 if (myKey != null)
                 {
                     String sVisible = Convert.ToString(myKey.GetValue("Default Visible"));
+                    myKey.Close();
                     if (sVisible == "Yes")
                     {
                         RegistryKey CUkey = Registry.CurrentUser.OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion\Ext\Settings\"+strName);
@@ -407,9 +411,12 @@ namespace TalreBex
                             if (strName.IndexOf("8A2DEAAB-6886-4BFC-B7CA-095BC326E807") >= 0)
                                  break;
                         }
+                        else
+                            CUkey.Close();
                     }
                 }
             }
+            keyMain.Close();
 
             if (iSubKeys < 0)
             {
@@ -538,7 +545,13 @@ namespace TalreBex
                                               System.Windows.Forms.MessageBoxButtons.OK);
                 foreach (Process p in ps)
                 {
-                    p.Kill();
+                    try
+                    {
+                        p.Kill();
+                    }
+                    catch (Exception)
+                    {
+                    }
                 }
             }
         }
@@ -554,6 +567,8 @@ namespace TalreBex
             {
                 m_strRegKey = "SOFTWARE" ;
             }
+            else
+                myKey.Close();
 
             bIsAlreadyInstalled = IsAlreadyInstalled();
             
@@ -692,7 +707,7 @@ namespace TalreBex
             {
                 for (int i = 0; i < args.Length ;i++)
                 {
-                    string str=args[i];
+                    string str=args[i].PadRight(2);
                     if (str.Substring(0,2).ToLower() == "-b")
                     {
                         tellelinReg.ChangeButtonPosition();
