@@ -344,7 +344,7 @@ namespace TalreBex
                 aBarSize[0] = 0x4b;
                 aBarSize[1] = 0x01;
 
-                if ((nScreenWidth <= 1024) || (nScreenHeight <= 768))
+                if ((nScreenWidth <= nSmallScreenWidth) || (nScreenHeight <= nSmallScreenHeight))
                 {
                     aBarSize[0] = 0x85;
                     aBarSize[1] = 0x00;
