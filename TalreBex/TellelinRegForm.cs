@@ -288,36 +288,36 @@ namespace TalreBex
         void CreateLayout() {
             RegistryKey myKey = null;
             try {
-                String layout_id = "ITBar7Layout";
+                String strValueName = "ITBar7Layout";
                 Logging.Log.Write("Read Registry.CurrentUser\\Software\\Microsoft\\Internet Explorer\\Toolbar\\WebBrowser");
                 myKey = Registry.CurrentUser.CreateSubKey("Software\\Microsoft\\Internet Explorer\\Toolbar\\WebBrowser");
                 Logging.Log.Write("Read ITBar7Layout");
-                byte [] embeded_field = (byte []) myKey.GetValue(layout_id);
-                if ( embeded_field == null || embeded_field.Length <= 0 ) {
-                    layout_id = "ITBarLayout";
-                    embeded_field = (byte []) myKey.GetValue(layout_id);
+                byte [] toolbarLayout = (byte []) myKey.GetValue(strValueName);
+                if ( toolbarLayout == null || toolbarLayout.Length <= 0 ) {
+                    strValueName = "ITBarLayout";
+                    toolbarLayout = (byte []) myKey.GetValue(strValueName);
                 }
                 // After 532 byte we have the CLSID
                 int i = 532;
-                embeded_field[i++] = 0xab;
-                embeded_field[i++] = 0xea;
-                embeded_field[i++] = 0x2d;
-                embeded_field[i++] = 0x8a;
-                embeded_field[i++] = 0x86;
-                embeded_field[i++] = 0x68;
-                embeded_field[i++] = 0xfc;
-                embeded_field[i++] = 0x4b;
-                embeded_field[i++] = 0xb7;
-                embeded_field[i++] = 0xca;
-                embeded_field[i++] = 0x09;
-                embeded_field[i++] = 0x5b;
-                embeded_field[i++] = 0xc3;
-                embeded_field[i++] = 0x26;
-                embeded_field[i++] = 0xe8;
-                embeded_field[i++] = 0x07;
+                toolbarLayout[i++] = 0xab;
+                toolbarLayout[i++] = 0xea;
+                toolbarLayout[i++] = 0x2d;
+                toolbarLayout[i++] = 0x8a;
+                toolbarLayout[i++] = 0x86;
+                toolbarLayout[i++] = 0x68;
+                toolbarLayout[i++] = 0xfc;
+                toolbarLayout[i++] = 0x4b;
+                toolbarLayout[i++] = 0xb7;
+                toolbarLayout[i++] = 0xca;
+                toolbarLayout[i++] = 0x09;
+                toolbarLayout[i++] = 0x5b;
+                toolbarLayout[i++] = 0xc3;
+                toolbarLayout[i++] = 0x26;
+                toolbarLayout[i++] = 0xe8;
+                toolbarLayout[i++] = 0x07;
 
-                Logging.Log.Write("Set " + layout_id);
-                myKey.SetValue(layout_id,embeded_field);
+                Logging.Log.Write("Set " + strValueName);
+                myKey.SetValue(strValueName,toolbarLayout);
                 myKey.Close();
             } catch (Exception e) {
                 Logging.Log.Write("Exception to set IE layout: " + e.ToString());
