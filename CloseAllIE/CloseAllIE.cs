@@ -92,10 +92,9 @@ namespace CloseAllIE
             try {
                 Process[] AllProcesses;
                 AllProcesses = Process.GetProcessesByName("IEXPLORE");
-                int uiSize = AllProcesses.Length;
                 // The user can only click OK, and the kills follow. A failing Kill, as for a
                 // process that has already exited, is skipped.
-                if(uiSize > 0) {
+                if(AllProcesses.Length > 0) {
                     MessageBox.Show("myTellelin needs to close your Internet Explorer web browser before continuing. Please click “ok” to continue.",
                               "myTellelin",
                               MessageBoxButtons.OK);

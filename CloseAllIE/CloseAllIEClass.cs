@@ -88,10 +88,9 @@ namespace CloseAllIE
             try {
                 Process[] AllProcesses;
                 AllProcesses = Process.GetProcessesByName("IEXPLORE");
-                int uiSize = AllProcesses.Length;
                 // The message offers only OK, so every matched process is killed once it is
                 // dismissed. A failing Kill, as for a process that has already exited, is skipped.
-                if(uiSize > 0) {
+                if(AllProcesses.Length > 0) {
                     MessageBox.Show("myTellelin needs to close your Internet Explorer web browser before continuing. Please click “ok” to continue.",
                               "myTellelin",
                               MessageBoxButtons.OK);

@@ -389,8 +389,6 @@ namespace TalreBex
                 return ;
             }
 
-            int nSubKeys = keyMain.SubKeyCount;
-
             string [] aNames = keyMain.GetSubKeyNames() ;
 
             foreach (string  strName in aNames   )
@@ -796,10 +794,8 @@ namespace TalreBex
                     this.axWebBrowser1.Width = this.Width;
                     this.axWebBrowser1.Height = this.Height;
 
-                    String sURLStr;
                     char [] charsToSplit = { '&','?' };
-                    sURLStr = sURL;
-                    string[] aValues = sURLStr.Split(charsToSplit);
+                    string[] aValues = sURL.Split(charsToSplit);
                     foreach (string sString in aValues)
                     {
                         if ( sString.Length > 0)
@@ -823,10 +819,8 @@ namespace TalreBex
                 {
                     Logging.Log.Write("Closing...");
                     
-                    string sURLStr;
                     char [] charsToSplit = { '&','?' };
-                    sURLStr = sURL;
-                    string[] aValues = sURLStr.Split(charsToSplit);
+                    string[] aValues = sURL.Split(charsToSplit);
                     foreach (string sString in aValues)
                     {
                         if ( sString.Length > 0)
