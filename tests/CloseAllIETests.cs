@@ -9,7 +9,7 @@ namespace InstallTools.Tests
     public class CloseAllIETests : Machine
     {
         [Fact]
-        public void C1_ClosesIEAfterTheBoxOnlyOnAnExistingInstall()
+        public void ClosesIEAfterTheBoxOnlyOnAnExistingInstall()
         {
             Process ie = StartIE();
             Process answer = AnswerBox();
@@ -23,7 +23,7 @@ namespace InstallTools.Tests
         }
 
         [Fact]
-        public void C2_ZeroesTheMediaBarBytesOfTheLayoutThatIsThere()
+        public void ZeroesTheMediaBarBytesOfTheLayoutThatIsThere()
         {
             Set(Registry.CurrentUser, WebBrowser, "ITBar7Layout", Filled(600, 0xff));
             new CloseAllIE.CloseAllIEClass();
@@ -39,7 +39,7 @@ namespace InstallTools.Tests
         }
 
         [Fact]
-        public void C3_TheProgramDeletesPageowebUnderTempLow()
+        public void TheProgramDeletesPageowebUnderTempLow()
         {
             string pageoweb = Path.Combine(Folder, "Low", "pageoweb");
             Directory.CreateDirectory(Path.Combine(pageoweb, "cache"));
@@ -51,7 +51,7 @@ namespace InstallTools.Tests
         }
 
         [Fact]
-        public void C4_TheFormVariantZeroesITBar7Layout()
+        public void TheFormVariantZeroesITBar7Layout()
         {
             Set(Registry.CurrentUser, WebBrowser, "ITBar7Layout", Filled(548, 0xff));
             new CloseAllIE.CloseAllIE();

@@ -15,7 +15,7 @@ namespace InstallTools.Tests
         }
 
         [Fact]
-        public void L1_AppendsLinesWithTheCategoryPaddedOrCutToSeven()
+        public void AppendsLinesWithTheCategoryPaddedOrCutToSeven()
         {
             Logging.Log.Write("Installer", "first");
             Logging.Log.Write("Err", "second");
@@ -24,7 +24,7 @@ namespace InstallTools.Tests
         }
 
         [Fact]
-        public void L1_ReopensTheFileAfter5000WritesKeepingItsLines()
+        public void ReopensTheFileAfter5000WritesKeepingItsLines()
         {
             Logging.Log.Write("mark", "before the reopen");
             for (int i = 0; i <= 5000; i++)
@@ -37,7 +37,7 @@ namespace InstallTools.Tests
         }
 
         [Fact]
-        public void L2_AnExceptionReplacesTheLogAndLaterLinesAppend()
+        public void AnExceptionReplacesTheLogAndLaterLinesAppend()
         {
             Logging.Log.Write("mark", "to be replaced");
             Exception caught;

@@ -49,7 +49,7 @@ namespace InstallTools.Tests
         }
 
         [Fact]
-        public void T1_ButtonLayoutAndBarSizeOfTheProgramsBOption()
+        public void ButtonLayoutAndBarSizeOfTheProgramsBOption()
         {
             // Two visible extensions count; one the user has settings for and a hidden one do not: id 17.
             Set(Registry.LocalMachine, Extensions + @"\{A1}", "Default Visible", "Yes");
@@ -75,13 +75,13 @@ namespace InstallTools.Tests
         }
 
         [Fact]
-        public void T1_WithoutExtensionsNothingIsWritten()
+        public void WithoutExtensionsNothingIsWritten()
         {
             Assert.Null(ButtonLayoutAfterB(null));
         }
 
         [Fact]
-        public void T2_InitWritesTheSettingsAndOpensTheStartPage()
+        public void InitWritesTheSettingsAndOpensTheStartPage()
         {
             Set(Registry.LocalMachine, Preferences, "GUID", "guid-2");
             int logged = LogTests.Contents().Length;
@@ -109,7 +109,7 @@ namespace InstallTools.Tests
         }
 
         [Fact]
-        public void T2_On64BitWindowsTheSettingsGoUnderWow6432NodeWithANewGuid()
+        public void On64BitWindowsTheSettingsGoUnderWow6432NodeWithANewGuid()
         {
             Registry.LocalMachine.CreateSubKey(@"SOFTWARE\WOW6432Node").Close();
             using (TellelinRegForm form = Started(""))
@@ -122,7 +122,7 @@ namespace InstallTools.Tests
         }
 
         [Fact]
-        public void T2_EachKnownPageSizesTheWindow()
+        public void EachKnownPageSizesTheWindow()
         {
             using (TellelinRegForm form = Started("ACME42"))
             {
@@ -136,7 +136,7 @@ namespace InstallTools.Tests
         }
 
         [Fact]
-        public void T3_TheLoginDonePageSavesItsGuid()
+        public void TheLoginDonePageSavesItsGuid()
         {
             using (TellelinRegForm form = Started("ACME42"))
             {
@@ -147,7 +147,7 @@ namespace InstallTools.Tests
         }
 
         [Fact]
-        public void T4_TheClosePageSavesTheGuidWritesTheToolbarAndClosesIE()
+        public void TheClosePageSavesTheGuidWritesTheToolbarAndClosesIE()
         {
             Set(Registry.CurrentUser, WebBrowser, "ITBar7Layout", new byte[600]);
             TellelinRegForm form = Started("ACME42");
@@ -166,7 +166,7 @@ namespace InstallTools.Tests
         }
 
         [Fact]
-        public void T5_CancelOrErrorFailsOnlyAFirstInstall()
+        public void CancelOrErrorFailsOnlyAFirstInstall()
         {
             TellelinRegForm first = Started("ACME42");
             Go(first, "Cancel.aspx");
